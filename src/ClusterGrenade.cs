@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own; AirSupport looks up its value by name.
+/// </summary>
+public class ClusterGrenade : Skill
+{
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class PopupWidgetHero : MonoBehaviour 
+{
+	public UISprite popupImageBg;
+	public UISprite popupImage;
+	public UILabel popupLabel;
+	public UIButton popupButton;
+
+	public GameObject popupGo;
+
+	public void CloseWindow()
+	{
+		// Destroy is skipped when popupGo is not assigned in the inspector.
+		if(popupGo != null) {
+			Destroy(popupGo);
+		}
+	}
+}
