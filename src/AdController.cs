@@ -23,7 +23,7 @@ public class AdController : MonoBehaviour
 		this.treasureModel = treasureModel;
 		rewardNameLabel.text = treasureModel.name;
 		rewardValLabel.text = Main.instance.HumanReadableValueCount(treasureModel.value);
-		if (treasureModel.type == TreasureModel.Type.GOLD)
+		if (treasureModel.type == TreasureType.GOLD)
 		{
 			rewardSprite.spriteName = "GoldConverter";
 		}

@@ -38,11 +38,10 @@ public class ArmorCar : Skill
             Destroy(goFire, 2f);
             Sequence s = DOTween.Sequence();
             s.Append(goFire.transform.DOMoveX(Main.instance.currentEnemy.transform.position.x, 0.5f));
-            // Only schedules the end when an enemy exists; with no enemy, isUseSkill stays true
-            // and the cooldown is never restarted.
             Invoke("StartHitEnemy", 0.5f);
-            Invoke("OnEndFire", 2f);
         }
+        // Scheduled even with no enemy, so isUseSkill is always cleared and the cooldown restarts.
+        Invoke("OnEndFire", 2f);
     }
 
     private void StartHitEnemy()

@@ -725,6 +725,7 @@ public class Main : MonoSingleton<Main>
 
     public void ShowAdController(TreasureModel treasureModel)
     {
+        gameWidget.ShowAdController(treasureModel);
     }
 
     public void CreateTreasure(TreasureModel treasureModel, bool isAutoOpen = false)

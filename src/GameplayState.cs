@@ -1,0 +1,10 @@
+/// <summary>
+/// Main's game loop states.
+/// </summary>
+public enum GameplayState
+{
+	INIT,
+	STANDBY,
+	BATTLE,
+	CHANGE_STAGE
+}

@@ -1,0 +1,5 @@
+public enum TreasureType
+{
+	GOLD,
+	DIAMOND
+}

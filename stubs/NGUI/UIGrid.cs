@@ -1,0 +1,35 @@
+// Stand-in for the NGUI UI kit: a grid that lays its active children out in one column.
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+    public delegate void OnReposition(bool isResetPosition);
+
+    public OnReposition onReposition;
+    public bool repositionNow;
+    public float cellHeight = 100f;
+
+    void Update()
+    {
+        if (!repositionNow)
+        {
+            return;
+        }
+        repositionNow = false;
+        int row = 0;
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform child = transform.GetChild(i);
+            if (!child.gameObject.activeSelf)
+            {
+                continue;
+            }
+            child.localPosition = new Vector3(0f, -row * cellHeight, 0f);
+            row++;
+        }
+        if (onReposition != null)
+        {
+            onReposition(true);
+        }
+    }
+}
