@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ using Xunit;
 /// </summary>
 public static class World
 {
-    public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+    public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".json");
 
     // Builds a scene on a fresh engine; a new game unless keepSave.
     public static void Load(int scene = 1, bool keepSave = false)
