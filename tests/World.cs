@@ -45,6 +45,33 @@ public static class World
         }
     }
 
+    // Clicks each path in turn, letting a few frames run after each, as a player would.
+    public static void Click(params string[] paths)
+    {
+        foreach (string path in paths)
+        {
+            Assert.True(Commands.Click(path), "nothing at " + path);
+            Run(0.2f);
+        }
+    }
+
+    // What the game logs while the action runs.
+    public static string Capture(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     public static string Text(string path)
     {
         return Commands.Find(path).GetComponent<UILabel>().text;
