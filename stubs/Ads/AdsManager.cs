@@ -7,8 +7,6 @@ public static class AdsManager
     // Whether a video ad is available; tests turn it off. Back to true on Engine.Reset.
     public static bool isVideoAvailable = true;
 
-    private static int round;
-
     static AdsManager()
     {
         Engine.Resetting += Reset;
@@ -32,26 +30,17 @@ public static class AdsManager
         }
     }
 
-    // Runs the callback at the start of the next frame, unless the world was reset meanwhile.
+    // Runs the callback at the start of the next frame.
     internal static void Later(Action callback)
     {
-        if (callback == null)
+        if (callback != null)
         {
-            return;
+            Engine.RunLater(callback);
         }
-        int at = round;
-        Engine.RunLater(() =>
-        {
-            if (at == round)
-            {
-                callback();
-            }
-        });
     }
 
     private static void Reset()
     {
-        round++;
         isVideoAvailable = true;
     }
 }

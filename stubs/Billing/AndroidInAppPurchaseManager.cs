@@ -17,7 +17,6 @@ public class AndroidInAppPurchaseManager
 
     private static AndroidInAppPurchaseManager current;
     private static bool nextPurchasePaid;
-    private static int round;
 
     private List<string> productIds = new List<string>();
     private AndroidInventory inventoryData = new AndroidInventory();
@@ -60,7 +59,7 @@ public class AndroidInAppPurchaseManager
 
     public void loadStore(string base64EncodedPublicKey)
     {
-        Later(() =>
+        Engine.RunLater(() =>
         {
             if (ActionBillingSetupFinished != null)
             {
@@ -71,7 +70,7 @@ public class AndroidInAppPurchaseManager
 
     public void retrieveProducDetails()
     {
-        Later(() =>
+        Engine.RunLater(() =>
         {
             inventoryData.products.Clear();
             foreach (string sku in productIds)
@@ -91,7 +90,7 @@ public class AndroidInAppPurchaseManager
         bool paid = nextPurchasePaid;
         nextPurchasePaid = false;
         GooglePurchaseTemplate record = new GooglePurchaseTemplate(SKU, paid ? "purchased" : "unpaid");
-        Later(() =>
+        Engine.RunLater(() =>
         {
             BillingResult result;
             if (paid)
@@ -112,7 +111,7 @@ public class AndroidInAppPurchaseManager
 
     public void consume(string SKU)
     {
-        Later(() =>
+        Engine.RunLater(() =>
         {
             GooglePurchaseTemplate record = inventoryData.TakePurchase(SKU);
             BillingResult result;
@@ -131,22 +130,8 @@ public class AndroidInAppPurchaseManager
         });
     }
 
-    // Runs the answer at the start of the next frame, unless the world was reset meanwhile.
-    private static void Later(Action answer)
-    {
-        int at = round;
-        Engine.RunLater(() =>
-        {
-            if (at == round)
-            {
-                answer();
-            }
-        });
-    }
-
     private static void Reset()
     {
-        round++;
         current = null;
         nextPurchasePaid = false;
         ActionProductPurchased = null;

@@ -7,7 +7,6 @@ using UnityEngine;
 public class IOSInAppPurchaseManager
 {
     private static IOSInAppPurchaseManager current;
-    private static int round;
 
     public event Action<ISN_Result> OnStoreKitInitComplete;
     public event Action<IOSStoreKitResponse> OnTransactionComplete;
@@ -51,7 +50,7 @@ public class IOSInAppPurchaseManager
 
     public void loadStore()
     {
-        Later(() =>
+        Engine.RunLater(() =>
         {
             Debug.Log("[IOSStore] Store loaded with " + productIds.Count + " products");
             if (OnStoreKitInitComplete != null)
@@ -63,7 +62,7 @@ public class IOSInAppPurchaseManager
 
     public void buyProduct(string productId)
     {
-        Later(() =>
+        Engine.RunLater(() =>
         {
             IOSStoreKitError error = new IOSStoreKitError(1, "Not paid: the stand-in store takes no payment");
             if (OnTransactionComplete != null)
@@ -73,22 +72,8 @@ public class IOSInAppPurchaseManager
         });
     }
 
-    // Runs the answer at the start of the next frame, unless the world was reset meanwhile.
-    private static void Later(Action answer)
-    {
-        int at = round;
-        Engine.RunLater(() =>
-        {
-            if (at == round)
-            {
-                answer();
-            }
-        });
-    }
-
     private static void Reset()
     {
-        round++;
         current = null;
     }
 }
