@@ -219,7 +219,7 @@ public static class Scenes
     static GameObject SkillPrefab(string scriptName)
     {
         GameObject go = Blank(scriptName);
-        Skill skill = (Skill)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(Type.GetType(scriptName + ", Game")).Invoke(go, null);
+        Skill skill = (Skill)go.AddComponent(Type.GetType(scriptName + ", Game"));
         var vehicleField = skill.GetType().GetField("vehicle");
         if (vehicleField != null)
         {
@@ -253,7 +253,7 @@ public static class Scenes
     static GameObject SpecialSkillPrefab(string scriptName)
     {
         GameObject go = Blank(scriptName);
-        Component skill = (Component)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(Type.GetType(scriptName + ", Game")).Invoke(go, null);
+        Component skill = go.AddComponent(Type.GetType(scriptName + ", Game"));
         if (skill is FreeGolds)
         {
             ((FreeGolds)skill).popupWidgetPrefab = Popup<PopupWidgetFreeGolds>("PopupFreeGolds", "You got 900 gold!");

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public int nameHash;
         public float normalizedTime;
-        public float length;
     }
 
     // Conditions are written "trigger", "bool", "!bool" or "int=value".
@@ -157,7 +156,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Begin();
-            return current == null ? new AnimatorStateInfo() : new AnimatorStateInfo { nameHash = current.hash, normalizedTime = normalizedTime, length = current.length };
+            return current == null ? new AnimatorStateInfo() : new AnimatorStateInfo { nameHash = current.hash, normalizedTime = normalizedTime };
         }
 
         // At most one transition a frame; the triggers it tests are used up by it.

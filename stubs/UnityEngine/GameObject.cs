@@ -64,7 +64,12 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            T component = (T)Activator.CreateInstance(typeof(T), true);
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            Component component = (Component)Activator.CreateInstance(componentType, true);
             Attach(component);
             MonoBehaviour behaviour = component as MonoBehaviour;
             if (behaviour != null && Engine.CanAwake(this))
