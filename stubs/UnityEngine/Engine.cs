@@ -52,16 +52,7 @@ namespace UnityEngine
         // Ends the current scene's objects and builds scene index with its registered builder.
         public static void LoadScene(int index)
         {
-            pendingLevel = -1;
-            foreach (GameObject go in objects.ToArray())
-            {
-                DestroyNow(go);
-            }
-            objects.Clear();
-            behaviours.Clear();
-            coroutines.Clear();
-            invokes.Clear();
-            destroys.Clear();
+            EndScene();
             building = true;
             try
             {
@@ -237,6 +228,17 @@ namespace UnityEngine
             {
                 Resetting();
             }
+            EndScene();
+            later.Clear();
+            resources.Clear();
+            Time.time = 0;
+            Time.deltaTime = 0;
+            Time.frameCount = 0;
+        }
+
+        static void EndScene()
+        {
+            pendingLevel = -1;
             foreach (GameObject go in objects.ToArray())
             {
                 DestroyNow(go);
@@ -246,12 +248,6 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             destroys.Clear();
-            later.Clear();
-            resources.Clear();
-            pendingLevel = -1;
-            Time.time = 0;
-            Time.deltaTime = 0;
-            Time.frameCount = 0;
         }
 
         static void Broadcast(string methodName, bool hasValue, object value)
