@@ -947,7 +947,7 @@ public class Main : MonoSingleton<Main>
 
         double log = Math.Log10(value) / (Math.Log10(kLength));
         int intLog = (int)log;
-        if (intLog < listCurrencyPrefix.Count)
+        if (intLog <= listCurrencyPrefix.Count)
         {
             string unit = listCurrencyPrefix[intLog - 1].ToString();
             return String.Format("{0:N2}{1}", value / Math.Pow(kLength, intLog), unit);
@@ -969,7 +969,7 @@ public class Main : MonoSingleton<Main>
 
         double log = Math.Log10(value) / (Math.Log10(kLength));
         int intLog = (int)log;
-        if (intLog < listCurrencyPrefix.Count)
+        if (intLog <= listCurrencyPrefix.Count)
         {
             string unit = listCurrencyPrefix[intLog - 1].ToString();
             return unit;

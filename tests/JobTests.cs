@@ -513,9 +513,11 @@ public class JobTests
     public void NumberDisplay_UnitsThenEPlus()
     {
         World.Load();
-        Assert.Equal("999.00", Main.instance.HumanReadableValueCount(999));
+        Assert.Equal("999.99", Main.instance.HumanReadableValueCount(999.99));
+        Assert.Equal("1.00K", Main.instance.HumanReadableValueCount(1000));
         Assert.Equal("1.23M", Main.instance.HumanReadableValueCount(1234567));
-        Assert.Equal("1.00E+10", Main.instance.HumanReadableValueCount(1e30));
+        Assert.Equal("1.00ac", Main.instance.HumanReadableValueCount(1e21));
+        Assert.Equal("1.00E+8", Main.instance.HumanReadableValueCount(1e24));
     }
 
     [Fact]
