@@ -359,7 +359,7 @@ public static class Scenes
         T popup = go.AddComponent<T>();
         Label("PopupLabel", go, text);
         Button("PopupButton", go, "OK", popup, "CloseWindow");
-        popup.GetType().GetField("popupGo").SetValue(popup, go);
+        Set(popup, "popupGo", go);
         return go;
     }
 
@@ -546,18 +546,7 @@ public static class Scenes
         special.activeTimeGo.SetActive(false);
         widget.specialSkillItemPrefab = item;
 
-        GameObject video = Blank("VideoItem");
-        VideoAdsSpecialItem videoItem = video.AddComponent<VideoAdsSpecialItem>();
-        videoItem.videoSprite = Sprite("VideoSprite", video, "Video");
-        videoItem.nameLabel = Label("Name", video, "");
-        videoItem.detailLabel = Label("Detail", video, "");
-        videoItem.watchVideoButton = Button("WatchButton", video, "Watch video", videoItem, "Select");
-        videoItem.watchVideoLabel = videoItem.watchVideoButton.GetComponent<UILabel>();
-        videoItem.countDownTimeGo = Go("CountDown", video);
-        videoItem.countDownTimeLabel = Label("CountDownLabel", videoItem.countDownTimeGo, "");
-        videoItem.countDownTimeGo.SetActive(false);
-        videoItem.popupWidgetVideoAdsNa = Popup<PopupWidgetVideoAdsNa>("PopupVideoAdsNa", "No video is available now.");
-        widget.videoItemPrefab = video;
+        widget.videoItemPrefab = VideoItemPrefab<VideoAdsSpecialItem>();
         return widget.gameObject;
     }
 
@@ -577,22 +566,36 @@ public static class Scenes
         diamond.costLabel = Label("Cost", diamond.buyButton.gameObject, "");
         widget.diamondItemPrefab = item;
 
-        GameObject video = Blank("VideoItem");
-        VideoAdsShopItem videoItem = video.AddComponent<VideoAdsShopItem>();
-        videoItem.videoSprite = Sprite("VideoSprite", video, "Video");
-        videoItem.nameLabel = Label("Name", video, "");
-        videoItem.detailLabel = Label("Detail", video, "");
-        videoItem.watchVideoButton = Button("WatchButton", video, "Watch video", videoItem, "Select");
-        videoItem.watchVideoLabel = videoItem.watchVideoButton.GetComponent<UILabel>();
-        videoItem.countDownTimeGo = Go("CountDown", video);
-        videoItem.countDownTimeLabel = Label("CountDownLabel", videoItem.countDownTimeGo, "");
-        videoItem.countDownTimeGo.SetActive(false);
-        videoItem.popupWidgetVideoAdsNa = Popup<PopupWidgetVideoAdsNa>("PopupVideoAdsNa", "No video is available now.");
-        widget.videoItemPrefab = video;
+        widget.videoItemPrefab = VideoItemPrefab<VideoAdsShopItem>();
         return widget.gameObject;
     }
 
+    // A video-ad row: the special and shop screens' rows have the same parts under the same names.
+    static GameObject VideoItemPrefab<T>() where T : MonoBehaviour
+    {
+        GameObject video = Blank("VideoItem");
+        T item = video.AddComponent<T>();
+        UIButton watch = Button("WatchButton", video, "Watch video", item, "Select");
+        GameObject countDown = Go("CountDown", video);
+        Set(item, "videoSprite", Sprite("VideoSprite", video, "Video"));
+        Set(item, "nameLabel", Label("Name", video, ""));
+        Set(item, "detailLabel", Label("Detail", video, ""));
+        Set(item, "watchVideoButton", watch);
+        Set(item, "watchVideoLabel", watch.GetComponent<UILabel>());
+        Set(item, "countDownTimeGo", countDown);
+        Set(item, "countDownTimeLabel", Label("CountDownLabel", countDown, ""));
+        Set(item, "popupWidgetVideoAdsNa", Popup<PopupWidgetVideoAdsNa>("PopupVideoAdsNa", "No video is available now."));
+        countDown.SetActive(false);
+        return video;
+    }
+
     // Small builders.
+
+    // Sets a public field that several classes declare alike.
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field).SetValue(target, value);
+    }
 
     static GameObject Go(string name, GameObject parent, Vector3 position = default(Vector3))
     {
