@@ -719,8 +719,8 @@ public class ErrorPathRules
         Rules.Click("ActiveSkillButton(Clone)", 3f);
         Assert.True(Rules.Shown("ActiveSkillButton(Clone)/CoolDown"));
 
-        openFire.lastTimeDoActive = openFire.skillModel.lastActiveTime = Rules.Ago(20.5);
         Rules.Click("SkillTab");
+        openFire.lastTimeDoActive = openFire.skillModel.lastActiveTime = Rules.Ago(20.5);
         Rules.Click("MainTab", 0.2f);
         Assert.Equal("00:00:39", World.Text("ActiveSkillButton(Clone)/CoolDown/CoolDownTimer"));
     }
