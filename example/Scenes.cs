@@ -41,13 +41,7 @@ public static class Scenes
         GameObject mainGo = Go("Main", null);
         Main main = mainGo.AddComponent<Main>();
         JsonConvert.PopulateObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Main.json")), main);
-        foreach (HeroEntry entry in AllHeroes(main))
-        {
-            foreach (SkillModel skillModel in entry.heroModel.listSkillModel)
-            {
-                atlas.spriteNames.Add(skillModel.scriptName);
-            }
-        }
+        // Blank art: the atlas holds a sprite of every name the rows ask for.
         foreach (QuestModel quest in main.listDailyQuest)
         {
             atlas.spriteNames.Add(quest.questName);
@@ -55,10 +49,6 @@ public static class Scenes
         foreach (DiamondModel diamond in main.listDiamondModel)
         {
             atlas.spriteNames.Add(diamond.diamondsName);
-        }
-        foreach (SpecialSkillModel special in main.listSpecialSkillModel)
-        {
-            atlas.spriteNames.Add(special.scriptName);
         }
 
         // The world: ground, background, spawn points, stage materials.
@@ -109,6 +99,7 @@ public static class Scenes
         {
             foreach (SkillModel skillModel in entry.heroModel.listSkillModel)
             {
+                atlas.spriteNames.Add(skillModel.scriptName);
                 Engine.AddResource("NewSkills/" + skillModel.scriptName, SkillPrefab(skillModel.scriptName));
                 Engine.AddResource("NewSkillPrefabs/Skill_" + skillModel.scriptName, Blank("Skill_" + skillModel.scriptName));
                 Engine.AddResource("NewSkillPrefabs/Skill_" + skillModel.scriptName + "_Enemy", Blank("Skill_" + skillModel.scriptName + "_Enemy"));
@@ -120,6 +111,7 @@ public static class Scenes
         }
         foreach (SpecialSkillModel special in main.listSpecialSkillModel)
         {
+            atlas.spriteNames.Add(special.scriptName);
             Engine.AddResource("SpecialSkills/" + special.scriptName, SpecialSkillPrefab(special.scriptName));
         }
         foreach (VideoAdsSpecialModel video in main.listVideoAdsSpecialModel)
@@ -148,13 +140,13 @@ public static class Scenes
         hero.animator = go.AddComponent<Animator>();
         hero.animator.runtimeAnimatorController = HeroController();
         hero.stateEventHandle = go.AddComponent<SampleMecanimEventHandler>();
-        hero.realGo = Child(go, "Body");
+        hero.realGo = Go("Body", go);
         hero.nearEnemyPos = nearEnemyPos;
         hero.farEnemyPos = farEnemyPos;
-        hero.fxAttackSpawnPos = Child(go, "FxAttackSpawnPos");
-        hero.fxBeamSpawnPos = Child(go, "FxBeamSpawnPos");
-        hero.fxHeadSpawnPos = Child(go, "FxHeadSpawnPos");
-        hero.fxSpawnPoint = Child(go, "FxSpawnPoint");
+        hero.fxAttackSpawnPos = Go("FxAttackSpawnPos", go);
+        hero.fxBeamSpawnPos = Go("FxBeamSpawnPos", go);
+        hero.fxHeadSpawnPos = Go("FxHeadSpawnPos", go);
+        hero.fxSpawnPoint = Go("FxSpawnPoint", go);
         hero.fxAttack = Blank("FxAttack");
         hero.fxBullet = Blank("FxBullet");
         hero.fxSpawnParticle = Blank("FxSpawnParticle");
@@ -176,7 +168,7 @@ public static class Scenes
         enemy.fxExplode = Blank("FxExplode");
         enemy.fxDamage = Blank("FxDamage");
         enemy.fxSpawnParticle = Blank("FxSpawnEnemy");
-        enemy.fxDamageSpawnPos = Child(go, "FxDamageSpawnPos");
+        enemy.fxDamageSpawnPos = Go("FxDamageSpawnPos", go);
         return enemy;
     }
 
@@ -190,7 +182,7 @@ public static class Scenes
             .State("Start").State("Open", 1f, "Gone").State("Destroy", 1f, "Gone").State("Gone")
             .Transition("Idle", "Start", "isStart").Transition("Start", "Open", "isOpen").Transition("Start", "Destroy", "isDestroy");
         treasure.stateEventHandle = go.AddComponent<SampleMecanimEventHandler>();
-        treasure.treasureGo = Child(go, "Chest");
+        treasure.treasureGo = Go("Chest", go);
         return go;
     }
 
@@ -223,22 +215,22 @@ public static class Scenes
         var vehicleField = skill.GetType().GetField("vehicle");
         if (vehicleField != null)
         {
-            GameObject vehicleGo = Child(go, "Vehicle");
+            GameObject vehicleGo = Go("Vehicle", go);
             Vehicle vehicle = vehicleGo.AddComponent<Vehicle>();
             vehicleGo.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("Idle")
                 .Trigger("isFire").State("Fire", 1f, "Idle").Transition(null, "Fire", "isFire");
-            vehicle.vehicleAttackPos = Child(vehicleGo, "AttackPos");
+            vehicle.vehicleAttackPos = Go("AttackPos", vehicleGo);
             vehicleField.SetValue(skill, vehicle);
         }
         var supporterField = skill.GetType().GetField("supporter");
         if (supporterField != null)
         {
-            GameObject supporterGo = Child(go, "Supporter");
+            GameObject supporterGo = Go("Supporter", go);
             Supporter supporter = supporterGo.AddComponent<Supporter>();
             supporter.animator = supporterGo.AddComponent<Animator>();
             supporter.animator.runtimeAnimatorController = new RuntimeAnimatorController("Idle")
                 .Trigger("isOpenFire").State("OpenFire", 2f, "Idle").Transition(null, "OpenFire", "isOpenFire");
-            supporter.attackPos = Child(supporterGo, "AttackPos");
+            supporter.attackPos = Go("AttackPos", supporterGo);
             supporterGo.SetActive(false);
             supporterField.SetValue(skill, supporter);
         }
@@ -606,11 +598,6 @@ public static class Scenes
         }
         go.transform.localPosition = position;
         return go;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        return Go(name, parent);
     }
 
     // A blank placeholder prefab (missing art, effects).
