@@ -33,9 +33,12 @@ public class HandGrenade : Skill
         Sequence mySequence = DOTween.Sequence();
         // The grenade travels to the enemy's x over 1s while the two Y tweens rise 15 units and
         // fall back, making an arc.
-        mySequence.Append(fxGo.transform.DOMoveX(Main.instance.currentEnemy.transform.position.x, 1f));
-        mySequence.Insert(0f, fxGo.transform.DOMoveY(Main.instance.currentEnemy.transform.position.y + 15f, 0.5f).SetEase(Ease.OutQuad));
-        mySequence.Insert(0.5f, fxGo.transform.DOMoveY(Main.instance.currentEnemy.transform.position.y, 0.5f).SetEase(Ease.InQuad));
+        if (Main.instance.currentEnemy != null)
+        {
+            mySequence.Append(fxGo.transform.DOMoveX(Main.instance.currentEnemy.transform.position.x, 1f));
+            mySequence.Insert(0f, fxGo.transform.DOMoveY(Main.instance.currentEnemy.transform.position.y + 15f, 0.5f).SetEase(Ease.OutQuad));
+            mySequence.Insert(0.5f, fxGo.transform.DOMoveY(Main.instance.currentEnemy.transform.position.y, 0.5f).SetEase(Ease.InQuad));
+        }
         // Timed to match the 1s flight so the blast and damage land on arrival.
         Invoke("OnEndThrowGrenade", 1f);
     }
@@ -58,11 +61,14 @@ public class HandGrenade : Skill
         // e.g. value 50 gives dps * 10.5, since the value adds only value/100 to the base
         // multiplier of 10.
         double dmg = heroModel.dps * (10 + skillModel.value / 100);
-        GameObject fxExplo = (GameObject)Instantiate(Resources.Load<GameObject>("NewSkillPrefabs/Skill_" + skillModel.scriptName + "_Enemy"),
-            Main.instance.currentEnemy.transform.position + new Vector3(0f, 5f, -5f), heroController.fxAttackSpawnPos.transform.rotation);
-        Destroy(fxExplo, 2f);
+        if (Main.instance.currentEnemy != null)
+        {
+            GameObject fxExplo = (GameObject)Instantiate(Resources.Load<GameObject>("NewSkillPrefabs/Skill_" + skillModel.scriptName + "_Enemy"),
+                Main.instance.currentEnemy.transform.position + new Vector3(0f, 5f, -5f), heroController.fxAttackSpawnPos.transform.rotation);
+            Destroy(fxExplo, 2f);
 
-        Main.instance.DoDamage(dmg, heroModel, chance);
+            Main.instance.DoDamage(dmg, heroModel, chance);
+        }
 
         heroController.isUseSkill = false;
     }

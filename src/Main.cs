@@ -362,6 +362,7 @@ public class Main : MonoSingleton<Main>
         bgRenderer.material = listBgMaterial[stageIndex];
         gameWidget.UpdateWave(waveCount, maxWaveCount);
         gameWidget.UpdateStageThumbnail(stageIndex, bossWaveCount, maxBossWaveCount);
+        gameWidget.stageLabel.text = listStageName[stageIndex];
     }
 
     private void CompleteChangeStage()

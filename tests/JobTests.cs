@@ -176,6 +176,7 @@ public class JobTests
         World.Click("SkillItem(Clone)[0]/UnlockButton", "MainTab");
         World.Run(1.5f);
         Assert.Equal("Open Fire", World.Text("ActiveSkillButton(Clone)/Name"));
+        Assert.Equal("Open fire: 7x tap damage x 1", World.Text("ActiveSkillButton(Clone)/Detail"));
         Commands.Click("ActiveSkillButton(Clone)");
         Assert.Equal("WAIT TO ACTIVE", World.Text("ActiveSkillButton(Clone)/ActiveTime/ActiveTimeLabel"));
         Assert.True(Main.instance.playerHeroEntry.heroController.isUseSkill);

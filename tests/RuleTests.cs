@@ -202,6 +202,18 @@ public class WaveRules
     }
 
     [Fact]
+    public void Restart_ShowsTheSavedStagesName()
+    {
+        Main main = Rules.Start();
+        main.stageIndex = 1;
+        main.SaveGame();
+
+        World.Load(keepSave: true);
+        World.Run(0.5f);
+        Assert.Equal("Desert", World.Text("StageLabel"));
+    }
+
+    [Fact]
     public void CountdownOut_LeavesTheBossUntilFightBoss()
     {
         Main main = Rules.Start();
@@ -399,6 +411,17 @@ public class CooldownRules
 
 public class MendRules
 {
+    [Fact]
+    public void HandGrenadeWithoutEnemy_EndsTheThrowAndFreesTheHero()
+    {
+        Main main = Rules.Start();
+        Skill grenade = Rules.Learn(Rules.Hire(HeroTag.GRENADIER), "HandGrenade");
+        Rules.Kill();
+        grenade.SendMessage("OnActive");
+        World.Run(2f);
+        Assert.False(grenade.heroController.isUseSkill);
+    }
+
     [Fact]
     public void ArmorCarWithoutEnemy_FreesTheHeroAndRestartsItsCooldown()
     {
