@@ -30,6 +30,19 @@ public static class Commands
         return Send(path, "OnMouseDown");
     }
 
+    // A player typing into the NGUI input whose label is at PATH: the label holds what was typed.
+    public static bool Type(string path, string text)
+    {
+        GameObject go = Find(path);
+        if (go == null || go.GetComponent<UILabel>() == null)
+        {
+            Debug.Log("No input at " + path);
+            return false;
+        }
+        go.GetComponent<UILabel>().text = text;
+        return true;
+    }
+
     static bool Send(string path, string message)
     {
         GameObject go = Find(path);
@@ -166,9 +179,11 @@ public static class Commands
         }
     }
 
-    // Hands the poll stand-in a few sample polls and shows the first.
-    public static void Poll()
+    // Hands the poll stand-in a few sample polls and shows the first, with the thank-you message
+    // inline or, if popup, as a popup (in which a picked answer opens its link).
+    public static void Poll(bool popup = false)
     {
+        Pelvenor.rewardThankyouMessageStyle = popup ? PJRewardThankyouMessageStyle.PJRewardThankyouMessageStylePopup : PJRewardThankyouMessageStyle.PJRewardThankyouMessageStyleInline;
         Dictionary<string, object> links = new Dictionary<string, object>();
         foreach (string choice in new[] { "Forest", "Desert", "Snow" })
         {

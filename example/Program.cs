@@ -8,7 +8,8 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine's part. It builds scene 0, runs frames in real time at
 /// Application.targetFrameRate and, between frames, carries out the commands read from standard
-/// input: tap [N], click PATH, press PATH, wait SECONDS, screen, poll, quit (end of input = quit).
+/// input: tap [N], click PATH, press PATH, type PATH TEXT, wait SECONDS, pause, resume, ads on|off,
+/// screen, poll [popup], quit (end of input = quit). While paused no frames run.
 /// </summary>
 public static class Program
 {
@@ -33,8 +34,9 @@ public static class Program
 
         Stopwatch clock = Stopwatch.StartNew();
         double nextFrame = 0;
-        float waitUntil = 0;
+        double waitUntil = 0;
         int taps = 0;
+        bool paused = false;
         while (true)
         {
             if (taps > 0)
@@ -42,7 +44,7 @@ public static class Program
                 Commands.Tap();
                 taps--;
             }
-            else if (Time.time >= waitUntil)
+            else if (clock.Elapsed.TotalSeconds >= waitUntil)
             {
                 string line;
                 if (lines.TryDequeue(out line))
@@ -63,20 +65,32 @@ public static class Program
                         case "press":
                             Commands.Press(argument);
                             break;
+                        case "type":
+                            string[] pathAndText = argument.Split(new[] { ' ' }, 2);
+                            Commands.Type(pathAndText[0], pathAndText.Length > 1 ? pathAndText[1] : "");
+                            break;
                         case "wait":
-                            waitUntil = Time.time + float.Parse(argument, CultureInfo.InvariantCulture);
+                            waitUntil = clock.Elapsed.TotalSeconds + float.Parse(argument, CultureInfo.InvariantCulture);
+                            break;
+                        case "pause":
+                        case "resume":
+                            paused = command == "pause";
+                            Engine.Pause(paused);
+                            break;
+                        case "ads":
+                            AdsManager.isVideoAvailable = argument != "off";
                             break;
                         case "screen":
                             Console.Write(Commands.Screen());
                             break;
                         case "poll":
-                            Commands.Poll();
+                            Commands.Poll(argument == "popup");
                             break;
                         case "quit":
                             Quit();
                             return;
                         default:
-                            Console.WriteLine("Commands: tap [N], click PATH, press PATH, wait SECONDS, screen, poll, quit");
+                            Console.WriteLine("Commands: tap [N], click PATH, press PATH, type PATH TEXT, wait SECONDS, pause, resume, ads on|off, screen, poll [popup], quit");
                             break;
                     }
                 }
@@ -94,7 +108,10 @@ public static class Program
             {
                 Thread.Sleep(TimeSpan.FromSeconds(ahead));
             }
-            Engine.Step(1f / frameRate);
+            if (!paused)
+            {
+                Engine.Step(1f / frameRate);
+            }
         }
     }
 
