@@ -54,11 +54,18 @@ public class AdController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Grants the treasure value as gold spread over 5 coins, then closes the popup.
+	/// Grants the treasure value as gold spread over 5 coins, or as diamonds, then closes the popup.
 	/// </summary>
 	public void SelectRecieve()
 	{
-		Main.instance.SpawnGoldCoinWithCoinCount(treasureModel.value, 5); 
+		if (treasureModel.type == TreasureType.GOLD)
+		{
+			Main.instance.SpawnGoldCoinWithCoinCount(treasureModel.value, 5); 
+		}
+		else
+		{
+			Main.instance.AddDiamond(treasureModel.value);
+		}
 		Destroy(gameObject);
 	}
 }

@@ -10,6 +10,7 @@ public class AirSupport : Skill
 {
     public Vehicle vehicle;
     float burnTime = 10f;
+    Coroutine burnCoroutine;
     EnemyModel enemyModel;
     GameObject fireGo;
 
@@ -93,10 +94,13 @@ public class AirSupport : Skill
             fireGo = (GameObject)Instantiate(Resources.Load<GameObject>("NewSkillPrefabs/Skill_Fire_Enemy"), Main.instance.currentEnemy.transform.position + new Vector3(0, 0.75f, 0), Main.instance.currentEnemy.transform.rotation);
             // dot is set to NapalmStrike's value; it is cleared when the burn ends.
             Main.instance.currentEnemy.enemyModel.dot = findSkill.skillModel.value;
-            // Recasting resets the burn to 10 ticks, but the earlier StartBurn coroutine is not
-            // stopped and keeps counting down too.
+            // Recasting resets the burn to 10 ticks, and the earlier StartBurn coroutine is stopped.
             burnTime = 10;
-            StartCoroutine(StartBurn());
+            if (burnCoroutine != null)
+            {
+                StopCoroutine(burnCoroutine);
+            }
+            burnCoroutine = StartCoroutine(StartBurn());
         }
         heroController.isUseSkill = false;
     }
@@ -128,11 +132,10 @@ public class AirSupport : Skill
             Destroy(fireGo);
         }
 
-        if (Main.instance.currentEnemy != null)
+        if (enemyModel != null)
         {
-            // Clears dot on whichever enemy is current at that moment, which may not be the burned
-            // one.
-            Main.instance.currentEnemy.enemyModel.dot = 0;
+            // Clears dot on the burned enemy, even when the target has changed since.
+            enemyModel.dot = 0;
         }
     }
 }

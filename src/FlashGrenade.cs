@@ -61,8 +61,9 @@ public class FlashGrenade : Skill
             s.Insert(0.5f, goFire.transform.DOMoveY(Main.instance.currentEnemy.transform.position.y, 0.5f).SetEase(Ease.InQuad));
             // Matches the 1 second flight time.
             Invoke("StartHitEnemy", 1f);
-            Invoke("OnEndThrowGrenade", 2f);
         }
+        // Scheduled even with no enemy, so isUseSkill is always cleared and the cooldown restarts.
+        Invoke("OnEndThrowGrenade", 2f);
     }
 
     private void StartHitEnemy()

@@ -44,6 +44,12 @@ public class FreezeBeam : Skill
         if (Main.instance.currentEnemy != null)
         {
             enemyModel = Main.instance.currentEnemy.enemyModel;
+
+            if (iceGo != null)
+            {
+                Destroy(iceGo);
+            }
+
             // The ice effect is placed on the enemy and removed when the freeze ends or the target
             // changes.
             iceGo = (GameObject)Instantiate(Resources.Load<GameObject>("NewSkillPrefabs/Skill_" + skillModel.scriptName + "_Enemy"), Main.instance.currentEnemy.transform.position, Main.instance.currentEnemy.transform.rotation);

@@ -199,10 +199,10 @@ public class GameWidget : MonoBehaviour
 			{
 				System.TimeSpan span = System.TimeSpan.FromSeconds(countDownTime);
 				// The label shows whole seconds and tenths. For example, 12.34 s shows as "12.3".
-				string timeString = string.Format("{0:N0}.{1:N0}", span.Seconds, span.Milliseconds / 100);
+				string timeString = string.Format("{0:N0}.{1:N0}", (int)span.TotalSeconds, span.Milliseconds / 100);
 				countDownLabel.text = timeString;
 				// The fill uses whole seconds only, so the bar moves in steps of one second.
-				countDownSprite.fillAmount = span.Seconds / maxTime;
+				countDownSprite.fillAmount = (int)span.TotalSeconds / maxTime;
 				countDownTime -= 0.1f;
 			}
 			yield return new WaitForSeconds(0.1f);

@@ -36,6 +36,7 @@ public class MainMenuWidget : AbstractWidget
 		Main.instance.UpdateGold += OnUpdateGold;
 		Main.instance.UpdateQuest += OnUpdateQuest;
 		CheckForNewUnlockable();
+		OnUpdateQuest();
 	}
 
 	void OnUpdateGold()

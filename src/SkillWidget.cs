@@ -59,7 +59,8 @@ public class SkillWidget : AbstractWidget
 			GameObject skillGo = NGUITools.AddChild(grid.gameObject, skillItemPrefab);
 			SkillItem skillItem = skillGo.GetComponent<SkillItem>();
 			skillItem.Init(skillModel, currentHero, gameObject);
-			NGUITools.SetActive(skillGo, true);
+			// Hidden until ShowItems reveals it in chain order.
+			NGUITools.SetActive(skillGo, false);
 			listSkillGo.Add(skillGo);
 		}
 	}
@@ -171,7 +172,7 @@ public class SkillWidget : AbstractWidget
 
 	/// <summary>
 	/// Reveals skills in chain order: the first needs the hero unlocked, each later one needs the
-	/// previous skill above level 0. Items that fail stay in whatever active state they had.
+	/// previous skill above level 0. Items that fail stay hidden, as CreateSkillItem made them.
 	/// </summary>
 	private void ShowItems(bool isResetScrollViewPosition=true)
 	{

@@ -151,6 +151,8 @@ public class JobTests
         Assert.NotNull(Commands.Find("SkillItem(Clone)[1]/New"));
 
         HeroModel commander = Main.instance.playerHeroEntry.heroModel;
+        Assert.Null(Commands.Find("SkillItem(Clone)[4]"));
+        World.Click("SkillItem(Clone)[1]/UnlockButton", "SkillItem(Clone)[2]/UnlockButton", "SkillItem(Clone)[3]/UnlockButton");
         World.Click("SkillItem(Clone)[4]/UnlockButton");
         Assert.Equal(1 + 2, commander.criChance, 6);
         World.Click("SkillItem(Clone)[4]/LevelUpButton");
@@ -218,12 +220,18 @@ public class JobTests
         Assert.NotNull(Commands.Find("Hero_GRENADIER/New"));
         World.Click("Hero_GRENADIER");
         Assert.Equal("Grenadier", World.Text("HeroItem(Clone)/Name"));
+        Assert.NotNull(Commands.Find("HeroItem(Clone)/New"));
         Transform grid = Commands.Find("SkillWidget(Clone)/Grid").transform;
         Assert.Equal(7, grid.childCount);
+        Assert.Null(Commands.Find("SkillItem(Clone)"));
+        HeroModel grenadier = Main.instance.listHeroEntry.Find(x => x.heroModel.heroTag == HeroTag.GRENADIER).heroModel;
+        grenadier.level = 1;
+        grenadier.listSkillModel[0].level = 1;
+        World.Click("DebugAddGold");
         Assert.Equal("Hand Grenade", World.Text("SkillItem(Clone)[0]/Name"));
-        Assert.Equal("HE Shell", World.Text("SkillItem(Clone)[5]/Name"));
+        Assert.Equal("Cluster Grenade", World.Text("SkillItem(Clone)[1]/Name"));
+        Assert.Null(Commands.Find("SkillItem(Clone)[2]"));
         Assert.True(grid.GetChild(1).localPosition.y > grid.GetChild(2).localPosition.y);
-        Assert.NotNull(Commands.Find("HeroItem(Clone)/New"));
     }
 
     [Fact]

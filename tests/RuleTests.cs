@@ -442,6 +442,20 @@ public class MendRules
     }
 
     [Fact]
+    public void FlashGrenadeWithoutEnemy_EndsTheThrowAndFreesTheHero()
+    {
+        Main main = Rules.Start();
+        Skill flash = Rules.Learn(Rules.Hire(HeroTag.GRENADIER), "FlashGrenade");
+        flash.skillModel.lastActiveTime = Rules.Ago(100);
+        World.Run(1f / 30f);
+        Assert.True(flash.heroController.isUseSkill);
+
+        Rules.Kill();
+        World.Run(2.5f);
+        Assert.False(flash.heroController.isUseSkill);
+    }
+
+    [Fact]
     public void AdTreasure_OffersItsGoldForAVideo()
     {
         Main main = Rules.Start();
@@ -460,6 +474,14 @@ public class MendRules
         Assert.True(Rules.Shown("AdController(Clone)/RecieveButton"));
         Rules.Click("AdController(Clone)/RecieveButton", 3f);
         Assert.False(Rules.Shown("AdController(Clone)"));
+        Assert.Equal(1000, main.userData.gold, 6);
+
+        double diamonds = main.userData.diamond;
+        main.ShowAdController(new TreasureModel("Gems", TreasureType.DIAMOND, 5, 1, true));
+        World.Run(0.2f);
+        Rules.Click("AdController(Clone)/WatchButton", 0.1f);
+        Rules.Click("AdController(Clone)/RecieveButton", 3f);
+        Assert.Equal(diamonds + 5, main.userData.diamond, 6);
         Assert.Equal(1000, main.userData.gold, 6);
     }
 }
@@ -625,6 +647,11 @@ public class SkillEventRules
         Assert.True(main.currentEnemy.isFreeze);
         Assert.Equal(2.5, enemy.xCriDmg, 6);
 
+        beam.SendMessage("OnActive"); // a recast while frozen leaves one ice effect
+        World.Run(1.5f);
+        Assert.True(Rules.Shown("Skill_FreezeBeam_Enemy(Clone)"));
+        Assert.False(Rules.Shown("Skill_FreezeBeam_Enemy(Clone)[1]"));
+
         World.Run(4f);
         Assert.True(main.currentEnemy.isFreeze);
         World.Run(1.5f);
@@ -647,6 +674,11 @@ public class SkillEventRules
         air.SendMessage("OnActive");
         World.Run(2.5f);
         Assert.Equal(10, enemy.dot);
+
+        air.SendMessage("OnActive"); // a recast restarts the burn for its whole time
+        World.Run(9f);
+        Assert.Equal(10, enemy.dot);
+        Assert.True(Rules.Shown("Skill_Fire_Enemy(Clone)"));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for the NGUI UI kit: a grid that lays its active children out in one column.
+// Stand-in for the NGUI UI kit: a grid that lays its children out in one column; an inactive child
+// keeps its slot (hideInactive off).
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -20,10 +21,6 @@ public class UIGrid : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            if (!child.gameObject.activeSelf)
-            {
-                continue;
-            }
             child.localPosition = new Vector3(0f, -row * cellHeight, 0f);
             row++;
         }
