@@ -57,6 +57,7 @@ public class JobTests
     {
         World.Load();
         World.Run(0.5f);
+        Main.instance.playerHeroEntry.heroModel.criChance = 0; // no chance critical hit
         Commands.Tap();
         Engine.Step(0.03f);
         Assert.Equal("10.50 HP", World.Text("HpLabel"));
