@@ -411,6 +411,20 @@ public class CooldownRules
 
 public class MendRules
 {
+    // Lets a cooldown skill fire, then kills its target before the attack lands.
+    static Skill FiredWithoutEnemy(HeroTag tag, string scriptName)
+    {
+        Rules.Start();
+        Skill skill = Rules.Learn(Rules.Hire(tag), scriptName);
+        skill.skillModel.lastActiveTime = Rules.Ago(100);
+        World.Run(1f / 30f);
+        Assert.True(skill.heroController.isUseSkill);
+
+        Rules.Kill();
+        World.Run(2.5f);
+        return skill;
+    }
+
     [Fact]
     public void HandGrenadeWithoutEnemy_EndsTheThrowAndFreesTheHero()
     {
@@ -425,14 +439,7 @@ public class MendRules
     [Fact]
     public void ArmorCarWithoutEnemy_FreesTheHeroAndRestartsItsCooldown()
     {
-        Main main = Rules.Start();
-        Skill car = Rules.Learn(Rules.Hire(HeroTag.GUNNER), "ArmorCar");
-        car.skillModel.lastActiveTime = Rules.Ago(100);
-        World.Run(1f / 30f);
-        Assert.True(car.heroController.isUseSkill);
-
-        Rules.Kill();
-        World.Run(2.5f);
+        Skill car = FiredWithoutEnemy(HeroTag.GUNNER, "ArmorCar");
         Assert.False(car.heroController.isUseSkill);
         Assert.True((DateTime.Now - DateTime.FromBinary(car.skillModel.lastActiveTime)).TotalSeconds < 5);
 
@@ -444,14 +451,7 @@ public class MendRules
     [Fact]
     public void FlashGrenadeWithoutEnemy_EndsTheThrowAndFreesTheHero()
     {
-        Main main = Rules.Start();
-        Skill flash = Rules.Learn(Rules.Hire(HeroTag.GRENADIER), "FlashGrenade");
-        flash.skillModel.lastActiveTime = Rules.Ago(100);
-        World.Run(1f / 30f);
-        Assert.True(flash.heroController.isUseSkill);
-
-        Rules.Kill();
-        World.Run(2.5f);
+        Skill flash = FiredWithoutEnemy(HeroTag.GRENADIER, "FlashGrenade");
         Assert.False(flash.heroController.isUseSkill);
     }
 

@@ -17,12 +17,10 @@ public class UIGrid : MonoBehaviour
             return;
         }
         repositionNow = false;
-        int row = 0;
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            child.localPosition = new Vector3(0f, -row * cellHeight, 0f);
-            row++;
+            child.localPosition = new Vector3(0f, -i * cellHeight, 0f);
         }
         if (onReposition != null)
         {
