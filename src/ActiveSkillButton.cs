@@ -87,7 +87,7 @@ public class ActiveSkillButton : MonoBehaviour {
         if (!isCoolDown && !skill.heroController.isUseSkill && !isActive) {
             GoogleAnalytics.Client.SendEventHit ("Power-ups", "Active Skill : " + skill.name, "Active Skill : " + skill.name, 1);
             MasterAudio.PlaySound("active_skill");
-            MonoSingleton<Main>.instance.CompleteQuest("UltraPower", 1);
+            Main.instance.CompleteQuest("UltraPower", 1);
 
             PrepareForDoActive();
 

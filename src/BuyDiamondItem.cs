@@ -33,6 +33,6 @@ public class BuyDiamondItem : MonoBehaviour {
 
     public void Select() {
         GoogleAnalytics.Client.SendEventHit ("IAP", "Buy : " + diamondModel.diamondsName, "Buy : " + diamondModel.diamondsName, 1);
-        MonoSingleton<Main>.instance.PurchaseAndroidStore(diamondModel.productId);
+        Main.instance.PurchaseAndroidStore(diamondModel.productId);
     }
 }

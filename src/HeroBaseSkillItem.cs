@@ -31,7 +31,7 @@ public class HeroBaseSkillItem : MonoBehaviour
     {
         // Subscribed for the item's lifetime; PrepareForDestroy must run before the item is
         // destroyed.
-        MonoSingleton<Main>.instance.UpdateGold += UpdateGold;
+        Main.instance.UpdateGold += UpdateGold;
 
         this.mainGameObject = mainGameObject;
         this.heroModel = heroModel;
@@ -50,23 +50,23 @@ public class HeroBaseSkillItem : MonoBehaviour
 
         nameLabel.text = heroModel.name;
         levelLabel.text = heroModel.level.ToString("N0");
-        unlockCostLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpCost());
-        costLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpCost());
+        unlockCostLabel.text = Main.instance.HumanReadableValueCount(LevelUpCost());
+        costLabel.text = Main.instance.HumanReadableValueCount(LevelUpCost());
 
         // Tapper heroes show damage per tap; other heroes show damage per second.
         if (heroModel.heroTag == HeroTag.Taper)
         {
             valTextLabel.text = "DPT :";
             valUpTextLabel.text = "DPT ";
-            valLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(heroModel.dpt);
-            valUpLabel.text = "+" + MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpDPT() - heroModel.dpt);
+            valLabel.text = Main.instance.HumanReadableValueCount(heroModel.dpt);
+            valUpLabel.text = "+" + Main.instance.HumanReadableValueCount(LevelUpDPT() - heroModel.dpt);
         }
         else
         {
             valTextLabel.text = "DPS :";
             valUpTextLabel.text = "DPS ";
-            valLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(heroModel.dps);
-            valUpLabel.text = "+" + MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpDPS() - heroModel.dps);
+            valLabel.text = Main.instance.HumanReadableValueCount(heroModel.dps);
+            valUpLabel.text = "+" + Main.instance.HumanReadableValueCount(LevelUpDPS() - heroModel.dps);
         }
     }
 
@@ -117,18 +117,18 @@ public class HeroBaseSkillItem : MonoBehaviour
 
     public void LevelUp()
     {
-        if (MonoSingleton<Main>.instance.userData.gold >= LevelUpCost())
+        if (Main.instance.userData.gold >= LevelUpCost())
         {
             MasterAudio.PlaySound("sfx_upgrade_new");
-            MonoSingleton<Main>.instance.CompleteQuest("DailyTraining", 1);
+            Main.instance.CompleteQuest("DailyTraining", 1);
 
             // Level is raised first, so CurrentLevelCost now returns the cost of the level just
             // bought.
             heroModel.level++;
 
-            MonoSingleton<Main>.instance.UseGold(CurrentLevelCost());
+            Main.instance.UseGold(CurrentLevelCost());
 
-            MonoSingleton<Main>.instance.LevelUpHero(heroModel);
+            Main.instance.LevelUpHero(heroModel);
 
             heroModel.dpt = CurrentLevelDPT();
             heroModel.dps = CurrentLevelDPS();
@@ -153,12 +153,12 @@ public class HeroBaseSkillItem : MonoBehaviour
 
     void UpdateGold()
     {
-        if (MonoSingleton<Main>.instance.userData.gold >= LevelUpCost())
+        if (Main.instance.userData.gold >= LevelUpCost())
         {
             unlockButton.isEnabled = true;
             levelUpButton.isEnabled = true;
             // The "new" marker shows for a locked hero whose first level is affordable.
-            if (heroModel.level == 0 && heroModel.GetCostByLevel(1) <= MonoSingleton<Main>.instance.userData.gold) {
+            if (heroModel.level == 0 && heroModel.GetCostByLevel(1) <= Main.instance.userData.gold) {
                 newGo.SetActive(true);
             }
             else {
@@ -174,9 +174,9 @@ public class HeroBaseSkillItem : MonoBehaviour
 
         // This can override the result above and show the marker on every row while the player
         // hero is a Tapper at level 2 or below.
-        if (MonoSingleton<Main>.instance.userData.gold >= 79.3499984741211 
-            && MonoSingleton<Main>.instance.userData.playerHeroModel.heroTag == HeroTag.Taper
-            && MonoSingleton<Main>.instance.userData.playerHeroModel.level <= 2) {
+        if (Main.instance.userData.gold >= 79.3499984741211 
+            && Main.instance.userData.playerHeroModel.heroTag == HeroTag.Taper
+            && Main.instance.userData.playerHeroModel.level <= 2) {
 
                 newGo.SetActive(true);
         }
@@ -184,6 +184,6 @@ public class HeroBaseSkillItem : MonoBehaviour
 
     public void PrepareForDestroy()
     {
-        MonoSingleton<Main>.instance.UpdateGold -= UpdateGold;
+        Main.instance.UpdateGold -= UpdateGold;
     }
 }

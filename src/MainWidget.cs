@@ -21,7 +21,7 @@ public class MainWidget : AbstractWidget {
     double tapVal;
 
     public override void OnInitProcess() {
-		foreach(Skill skill in MonoSingleton<Main>.instance.listSkill) {
+		foreach(Skill skill in Main.instance.listSkill) {
 			if (skill.skillModel.type == SkillType.ACTIVE) {
 				CreateActiveSkillButton(skill);
 			}
@@ -32,7 +32,7 @@ public class MainWidget : AbstractWidget {
         UpdateDPT();
 
         // Taps are summed into tapVal and folded into the overall rate once per second.
-        MonoSingleton<Main>.instance.DoTap += DoTap;
+        Main.instance.DoTap += DoTap;
 
         StartCoroutine(StartUpdateOverallDPS());
     }
@@ -47,7 +47,7 @@ public class MainWidget : AbstractWidget {
 
     void DoTap()
     {
-        tapVal += MonoSingleton<Main>.instance.playerHeroEntry.heroModel.dpt;
+        tapVal += Main.instance.playerHeroEntry.heroModel.dpt;
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ public class MainWidget : AbstractWidget {
         while (enabled)
         {
             double overallDps = 0;
-            foreach (HeroEntry heroEntry in MonoSingleton<Main>.instance.listHeroEntry)
+            foreach (HeroEntry heroEntry in Main.instance.listHeroEntry)
             {
                 // Heroes at level 0 are not unlocked and add no damage.
                 if (heroEntry.heroModel.level > 0)
@@ -70,7 +70,7 @@ public class MainWidget : AbstractWidget {
 
             overallDps += tapVal;
 
-            overallDpsLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(overallDps);
+            overallDpsLabel.text = Main.instance.HumanReadableValueCount(overallDps);
 
             tapVal = 0;
             yield return new WaitForSeconds(1f);
@@ -78,27 +78,27 @@ public class MainWidget : AbstractWidget {
     }
 
     public void UpdateDPT() {
-        double dpt = MonoSingleton<Main>.instance.playerHeroEntry.heroModel.dpt;
-        dptValLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(dpt);
+        double dpt = Main.instance.playerHeroEntry.heroModel.dpt;
+        dptValLabel.text = Main.instance.HumanReadableValueCount(dpt);
     }
 
     public void UpdateDPS() {
         double dps = 0;
-        foreach (HeroEntry heroEntry in MonoSingleton<Main>.instance.listHeroEntry)
+        foreach (HeroEntry heroEntry in Main.instance.listHeroEntry)
         {
             if (heroEntry.heroModel.level > 0)
             {
                 dps += heroEntry.heroModel.dps;
             }
         }
-        dpsValLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(dps);
+        dpsValLabel.text = Main.instance.HumanReadableValueCount(dps);
     }
     /// <summary>
     /// Removes the tap handler and each button's skill subscription so no event calls into
     /// destroyed widgets.
     /// </summary>
     public override void OnExitComplete() {
-        MonoSingleton<Main>.instance.DoTap -= DoTap;
+        Main.instance.DoTap -= DoTap;
 
         foreach(ActiveSkillButton activeSkillButton in listActiveSkillButton){
             activeSkillButton.PrepareForDestroy();

@@ -12,7 +12,7 @@ public class PopupWidget : MonoBehaviour
 	public void CloseWindow()
 	{
 		// Gold is added first, even when popupGo is unassigned.
-		MonoSingleton<Main>.instance.AddGold(650);
+		Main.instance.AddGold(650);
 
 		if(popupGo != null) {
 			Destroy(popupGo);

@@ -22,11 +22,11 @@ public class ShopWidget : AbstractWidget {
         UpdateDiamond();
 
         // Keeps the diamond total current while open; removed again in OnExitComplete.
-        MonoSingleton<Main>.instance.UpdateDiamond += UpdateDiamond;
+        Main.instance.UpdateDiamond += UpdateDiamond;
     }
 
     private void CreateVideoAdsShopItem() {
-        foreach (VideoAdsShopModel videoAdsShopModel in MonoSingleton<Main>.instance.listVideoAdsShopModel) {
+        foreach (VideoAdsShopModel videoAdsShopModel in Main.instance.listVideoAdsShopModel) {
             GameObject videoItemGo = (GameObject) NGUITools.AddChild(grid.gameObject, videoItemPrefab);
 
             VideoAdsShopItem videoAdsShopItem = videoItemGo.GetComponent<VideoAdsShopItem>();
@@ -35,7 +35,7 @@ public class ShopWidget : AbstractWidget {
     }
 
     private void CreateDiamondItem() {
-        foreach (DiamondModel diamondModel in MonoSingleton<Main>.instance.listDiamondModel) {
+        foreach (DiamondModel diamondModel in Main.instance.listDiamondModel) {
             GameObject diamondItemGo = (GameObject) NGUITools.AddChild(grid.gameObject, diamondItemPrefab);
 
             BuyDiamondItem buyDiamondItem = diamondItemGo.GetComponent<BuyDiamondItem>();
@@ -45,10 +45,10 @@ public class ShopWidget : AbstractWidget {
 
     private void UpdateDiamond()
     {
-        diamondLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(MonoSingleton<Main>.instance.userData.diamond);
+        diamondLabel.text = Main.instance.HumanReadableValueCount(Main.instance.userData.diamond);
     }
 
     public override void OnExitComplete() {
-        MonoSingleton<Main>.instance.UpdateDiamond -= UpdateDiamond;
+        Main.instance.UpdateDiamond -= UpdateDiamond;
     }
 }

@@ -27,7 +27,7 @@ public class SkillItem : MonoBehaviour
 
     public void Init(SkillModel skillModel, HeroModel heroModel, GameObject mainGameObject)
     {
-        MonoSingleton<Main>.instance.UpdateGold += UpdateGold;
+        Main.instance.UpdateGold += UpdateGold;
 
         this.mainGameObject = mainGameObject;
         this.skillModel = skillModel;
@@ -58,12 +58,12 @@ public class SkillItem : MonoBehaviour
         nameLabel.text = skillModel.name;
         levelLabel.text = skillModel.level.ToString("N0");
         // detail is a format string whose {0} receives the readable skill value.
-        detailLabel.text = String.Format(skillModel.detail, MonoSingleton<Main>.instance.HumanReadableValueCount(skillModel.value));
-        costLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpCost());
-        unlockCostLabel.text = MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpCost());
+        detailLabel.text = String.Format(skillModel.detail, Main.instance.HumanReadableValueCount(skillModel.value));
+        costLabel.text = Main.instance.HumanReadableValueCount(LevelUpCost());
+        unlockCostLabel.text = Main.instance.HumanReadableValueCount(LevelUpCost());
         // Shows the gain from the next level, e.g. value 50 and next-level value 65 shows
         // "+65"-style text of 15.
-        valUpLabel.text = "+" + MonoSingleton<Main>.instance.HumanReadableValueCount(LevelUpVal() - skillModel.value);
+        valUpLabel.text = "+" + Main.instance.HumanReadableValueCount(LevelUpVal() - skillModel.value);
     }
 
     public double CurrentLevelCost()
@@ -98,19 +98,19 @@ public class SkillItem : MonoBehaviour
 
     public void LevelUp()
     {
-        if (MonoSingleton<Main>.instance.userData.gold >= LevelUpCost())
+        if (Main.instance.userData.gold >= LevelUpCost())
         {
             MasterAudio.PlaySound("sfx_upgrade_new");
-            MonoSingleton<Main>.instance.CompleteQuest("DailyTraining", 1);
+            Main.instance.CompleteQuest("DailyTraining", 1);
 
             // Level is raised before value and cost are read, so both refer to the new level.
             skillModel.level++;
 
             skillModel.value = CurrentLevelVal();
 
-            MonoSingleton<Main>.instance.UseGold(CurrentLevelCost());
+            Main.instance.UseGold(CurrentLevelCost());
 
-            MonoSingleton<Main>.instance.LevelUpSkill(skillModel, heroModel);
+            Main.instance.LevelUpSkill(skillModel, heroModel);
 
             UpdateItem();
             mainGameObject.SendMessage("CheckForUnlockSkill");
@@ -119,7 +119,7 @@ public class SkillItem : MonoBehaviour
 
     void UpdateGold()
     {
-        if (MonoSingleton<Main>.instance.userData.gold >= LevelUpCost()) {
+        if (Main.instance.userData.gold >= LevelUpCost()) {
 
             // Even with enough gold, the buttons stay disabled while the hero is locked.
             if (heroModel.level > 0) {
@@ -140,6 +140,6 @@ public class SkillItem : MonoBehaviour
 
     public void PrepareForDestroy()
     {
-        MonoSingleton<Main>.instance.UpdateGold -= UpdateGold;
+        Main.instance.UpdateGold -= UpdateGold;
     }
 }

@@ -30,7 +30,7 @@ public class VideoAdsShopItem : MonoBehaviour {
 
         SetupVideoImage();
 
-        videoAdsShopSkill = MonoSingleton<Main>.instance.GetVideoAdsShopSkill(videoAdsShopModel);
+        videoAdsShopSkill = Main.instance.GetVideoAdsShopSkill(videoAdsShopModel);
         StartLateActiveTime();
     }
 
