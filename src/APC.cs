@@ -63,7 +63,7 @@ public class APC : Skill
             double damage = allDamage / hit;
             Main.instance.DoDamage(damage, heroModel, exCriChance);
             hitCount++;
-            yield return new WaitForSeconds(second / (float)hit);
+            yield return new WaitForSeconds(second / hit);
         }
     }
 

@@ -72,7 +72,7 @@ public class AirSupport : Skill
             double damage = allDamage / hit;
             Main.instance.DoDamage(damage, heroModel, exCriChance);
             hitCount++;
-            yield return new WaitForSeconds(second / (float)hit);
+            yield return new WaitForSeconds(second / hit);
         }
     }
 

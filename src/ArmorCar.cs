@@ -75,7 +75,7 @@ public class ArmorCar : Skill
             double damage = allDamage / hit;
             Main.instance.DoDamage(damage, heroModel, exCriChance);
             hitCount++;
-            yield return new WaitForSeconds(second / (float)hit);
+            yield return new WaitForSeconds(second / hit);
         }
     }
 

@@ -88,7 +88,7 @@ public class FlashGrenade : Skill
             double damage = allDamage / hit;
             Main.instance.DoDamage(damage, heroModel, 0);
             hitCount++;
-            yield return new WaitForSeconds(second / (float)hit);
+            yield return new WaitForSeconds(second / hit);
         }
     }
 

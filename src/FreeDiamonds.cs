@@ -22,7 +22,7 @@ public class FreeDiamonds : VideoAdsShopSkill {
 		float activeTime = GetActiveTime();
 		// With an active time of 1 the loop runs once, granting 10 diamonds.
 		while (activeTime > 0 && isDoActive) {
-			Main.instance.AddDiamond((double)10);
+			Main.instance.AddDiamond(10);
 			activeTime--;
 			yield return new WaitForSeconds(1f);
 		}

@@ -22,7 +22,7 @@ public class FreeGolds : VideoAdsSpecialSkill {
 		float activeTime = GetActiveTime();
 		// With an active time of 1 the loop runs once, granting 900 gold.
 		while (activeTime > 0 && isDoActive) {
-			Main.instance.AddGold((double)900);
+			Main.instance.AddGold(900);
 			activeTime--;
 			yield return new WaitForSeconds(1f);
 		}

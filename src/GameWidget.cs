@@ -74,7 +74,7 @@ public class GameWidget : MonoBehaviour
 	public void ShowCritical(double damage)
 	{
 		string damageText = Main.instance.HumanReadableValueCount(damage);
-		GameObject goDam = NGUITools.AddChild(gameObject, criticalTextPrefab.gameObject) as GameObject;
+		GameObject goDam = NGUITools.AddChild(gameObject, criticalTextPrefab.gameObject);
 		// Shifts the popup 0.35 units down from the parent origin. It is destroyed after 2.4
 		// seconds.
 		goDam.transform.position = goDam.transform.position - new Vector3(0, 0.35f, 0);
@@ -86,7 +86,7 @@ public class GameWidget : MonoBehaviour
 	public void ShowDamage(double damage)
 	{
 		string damageText = Main.instance.HumanReadableValueCount(damage);
-		GameObject goDam = NGUITools.AddChild(gameObject, damageTextPrefab.gameObject) as GameObject;
+		GameObject goDam = NGUITools.AddChild(gameObject, damageTextPrefab.gameObject);
 		// Only the x component of the random circle point is used, so numbers jitter up to 0.03
 		// units horizontally.
 		Vector3 randomOffset = Random.insideUnitCircle * 0.03f;

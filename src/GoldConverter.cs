@@ -17,7 +17,7 @@ public class GoldConverter : SpecialSkill {
 	protected override void OnActiveProcess() {
 		// Payout is 13 times the per-enemy gold ten boss waves ahead (10 plus 3). GetDetail
 		// repeats this formula, so change both together.
-		double totalTreasure = Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, (double)(Main.instance.totalBossWaveCount + 10)) * 5f * 2f + Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, (double)(Main.instance.totalBossWaveCount + 10)) * 3f;
+		double totalTreasure = Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, Main.instance.totalBossWaveCount + 10) * 5f * 2f + Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, Main.instance.totalBossWaveCount + 10) * 3f;
 		TreasureModel treasureModel = new TreasureModel("Gold Converter", TreasureType.GOLD, totalTreasure, 1, false);
 		Main.instance.CreateTreasure(treasureModel, true);
 		StartCoroutine(WaitForActiveTime());
@@ -39,7 +39,7 @@ public class GoldConverter : SpecialSkill {
 	}
 
 	public override string GetDetail() {
-		double totalTreasure = Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, (double)(Main.instance.totalBossWaveCount + 10)) * 5f * 2f + Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, (double)(Main.instance.totalBossWaveCount + 10)) * 3f;
+		double totalTreasure = Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, Main.instance.totalBossWaveCount + 10) * 5f * 2f + Main.instance.enemyGoldBase * Math.Pow(Main.instance.enemyGoldIncreasement, Main.instance.totalBossWaveCount + 10) * 3f;
 		return string.Format(specialSkillModel.detail, Main.instance.HumanReadableValueCount(totalTreasure));
 	}
 }

@@ -143,7 +143,7 @@ public class HeroBaseSkillItem : MonoBehaviour
             #region POPUP
             GameObject uiRoot = GameObject.Find("UI Root");
 
-            GameObject popupWidgetGo = (GameObject) NGUITools.AddChild(uiRoot, popupWidgetPrefab);
+            GameObject popupWidgetGo = NGUITools.AddChild(uiRoot, popupWidgetPrefab);
             popupWidgetGo.transform.localPosition = new Vector3(0, 180f, 0);
             popupWidgetGo.SetActive(true);
             Debug.Log("=== Show reward badge ===");

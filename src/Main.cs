@@ -838,20 +838,17 @@ public class Main : MonoSingleton<Main>
 
     public SpecialSkill GetSpecialSkill(SpecialSkillModel specialSkillModel)
     {
-        SpecialSkill ss = listSpecialSkill.Find(x => x.specialSkillModel.scriptName == specialSkillModel.scriptName);
-        return ss;
+        return listSpecialSkill.Find(x => x.specialSkillModel.scriptName == specialSkillModel.scriptName);
     }
 
     public VideoAdsSpecialSkill GetVideoAdsSpecialSkill(VideoAdsSpecialModel videoAdsSpecialModel)
     {
-        VideoAdsSpecialSkill ss = listVideoAdsSpecialSkill.Find(x => x.videoAdsSpecialModel.adsName == videoAdsSpecialModel.adsName);
-        return ss;
+        return listVideoAdsSpecialSkill.Find(x => x.videoAdsSpecialModel.adsName == videoAdsSpecialModel.adsName);
     }
 
     public VideoAdsShopSkill GetVideoAdsShopSkill(VideoAdsShopModel videoAdsShopModel)
     {
-        VideoAdsShopSkill ss = listVideoAdsShopSkill.Find(x => x.videoAdsShopModel.adsName == videoAdsShopModel.adsName);
-        return ss;
+        return listVideoAdsShopSkill.Find(x => x.videoAdsShopModel.adsName == videoAdsShopModel.adsName);
     }
 
     // Quest List Function //
@@ -950,7 +947,7 @@ public class Main : MonoSingleton<Main>
         int intLog = (int)log;
         if (intLog <= listCurrencyPrefix.Count)
         {
-            string unit = listCurrencyPrefix[intLog - 1].ToString();
+            string unit = listCurrencyPrefix[intLog - 1];
             return String.Format("{0:N2}{1}", value / Math.Pow(kLength, intLog), unit);
         }
         else
@@ -972,13 +969,11 @@ public class Main : MonoSingleton<Main>
         int intLog = (int)log;
         if (intLog <= listCurrencyPrefix.Count)
         {
-            string unit = listCurrencyPrefix[intLog - 1].ToString();
-            return unit;
+            return listCurrencyPrefix[intLog - 1];
         }
         else
         {
-            string unit = "E+" + intLog;
-            return unit;
+            return "E+" + intLog;
         }
     }
 

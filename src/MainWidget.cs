@@ -38,7 +38,7 @@ public class MainWidget : AbstractWidget {
     }
 
 	public void CreateActiveSkillButton(Skill skill) {
-        GameObject activeSkillButtonGo = (GameObject) NGUITools.AddChild(grid.gameObject, activeSkillButtonPrefab);
+        GameObject activeSkillButtonGo = NGUITools.AddChild(grid.gameObject, activeSkillButtonPrefab);
 
 		ActiveSkillButton activeSkillButton = activeSkillButtonGo.GetComponent<ActiveSkillButton>();
         activeSkillButton.Init(skill);

@@ -11,7 +11,6 @@ public class OpenFire : Skill
     protected override void OnActiveProcess(EnemyModel enemy)
     {
         heroController.isUseSkill = true;
-        TapPlayerController tapSkyController = (TapPlayerController)heroController;
         StartOpenFire();
     }
 

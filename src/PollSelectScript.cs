@@ -24,7 +24,7 @@ public class PollSelectScript : MonoBehaviour
 
         //create a regex object
 
-        Regex r = new Regex("" + PelvenorConstants.POLL_IMAGEPOLL_TEXTURE + "[1-4]");
+        Regex r = new Regex(PelvenorConstants.POLL_IMAGEPOLL_TEXTURE + "[1-4]");
 
         if (!name.Equals(PelvenorConstants.POLL_CLOSE_BUTTON))
         {

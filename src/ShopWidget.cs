@@ -27,7 +27,7 @@ public class ShopWidget : AbstractWidget {
 
     private void CreateVideoAdsShopItem() {
         foreach (VideoAdsShopModel videoAdsShopModel in Main.instance.listVideoAdsShopModel) {
-            GameObject videoItemGo = (GameObject) NGUITools.AddChild(grid.gameObject, videoItemPrefab);
+            GameObject videoItemGo = NGUITools.AddChild(grid.gameObject, videoItemPrefab);
 
             VideoAdsShopItem videoAdsShopItem = videoItemGo.GetComponent<VideoAdsShopItem>();
             videoAdsShopItem.Init(videoAdsShopModel);
@@ -36,7 +36,7 @@ public class ShopWidget : AbstractWidget {
 
     private void CreateDiamondItem() {
         foreach (DiamondModel diamondModel in Main.instance.listDiamondModel) {
-            GameObject diamondItemGo = (GameObject) NGUITools.AddChild(grid.gameObject, diamondItemPrefab);
+            GameObject diamondItemGo = NGUITools.AddChild(grid.gameObject, diamondItemPrefab);
 
             BuyDiamondItem buyDiamondItem = diamondItemGo.GetComponent<BuyDiamondItem>();
             buyDiamondItem.Init(diamondModel);

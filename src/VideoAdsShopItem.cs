@@ -89,7 +89,7 @@ public class VideoAdsShopItem : MonoBehaviour {
         // units above centre.
         GameObject uiRoot = GameObject.Find("UI Root");
 
-        GameObject popupWidgetGo = (GameObject) NGUITools.AddChild(uiRoot, popupWidgetVideoAdsNa);
+        GameObject popupWidgetGo = NGUITools.AddChild(uiRoot, popupWidgetVideoAdsNa);
         popupWidgetGo.transform.localPosition = new Vector3(0, 180f, 0);
         popupWidgetGo.SetActive(true);
         Debug.Log("=== Show popup for Video Ads is not available ===");
