@@ -174,7 +174,7 @@ public class HeroBaseSkillItem : MonoBehaviour
 
         // This can override the result above and show the marker on every row while the player
         // hero is a Tapper at level 2 or below.
-        if (Main.instance.userData.gold >= 79.3499984741211 
+        if (Main.instance.userData.gold >= 79.35f 
             && Main.instance.userData.playerHeroModel.heroTag == HeroTag.Taper
             && Main.instance.userData.playerHeroModel.level <= 2) {
 

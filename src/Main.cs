@@ -550,7 +550,7 @@ public class Main : MonoSingleton<Main>
 
                 MasterAudio.PlaySound("sfx_zombie_scream");
                 GameObject zombiefxPoint = GameObject.Find("fxBossSpawnPoint");
-                GameObject fxCoPoint = (GameObject)Instantiate(fxBossDead,zombiefxPoint.transform.position, Quaternion.Euler(0, 0, 0));
+                GameObject fxCoPoint = (GameObject)Instantiate(fxBossDead,zombiefxPoint.transform.position, Quaternion.identity);
                 Destroy(fxCoPoint, 2);
 
                 GoogleAnalytics.Client.SendEventHit("Wave", totalBossWaveCount.ToString("N0"), totalBossWaveCount.ToString("N0"), 1);

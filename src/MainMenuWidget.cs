@@ -157,7 +157,7 @@ public class MainMenuWidget : AbstractWidget
 		}
         // An extra early-game rule: it forces the badge and plays a sound whenever the player's
         // hero is Hiro at level 2 or below and gold reaches this threshold.
-        if (Main.instance.userData.gold >= 79.3499984741211 && Main.instance.userData.playerHeroModel.heroTag == HeroTag.Hiro && Main.instance.userData.playerHeroModel.level <= 2)
+        if (Main.instance.userData.gold >= 79.35f && Main.instance.userData.playerHeroModel.heroTag == HeroTag.Hiro && Main.instance.userData.playerHeroModel.level <= 2)
         {
             heroWidgetNewGo.SetActive(true);
             MasterAudio.PlaySound("sfx_upgrade_new");

@@ -122,7 +122,7 @@ public class PollSelectScript : MonoBehaviour
 
                 // The confirm button is revealed by restoring its scale, so it is presumably kept
                 // at zero scale until the main image is tapped.
-                imagepollconfirmbutton.transform.localScale = new Vector3(1f, 1f, 1f);
+                imagepollconfirmbutton.transform.localScale = Vector3.one;
             }
 
             else if (name.Equals(PelvenorConstants.POLL_IMAGEPOLL_CONFIRM_BUTTON))

@@ -25,7 +25,7 @@ public class TapAllyController : TapCharacterController {
 	public override void StartActive() {
 		gameObject.SetActive(true);
 		if (fxSpawnParticle != null) {
-			GameObject newFxSpawnParticle = (GameObject)Instantiate(fxSpawnParticle, fxSpawnPoint.transform.position, Quaternion.Euler(0, 0, 0));
+			GameObject newFxSpawnParticle = (GameObject)Instantiate(fxSpawnParticle, fxSpawnPoint.transform.position, Quaternion.identity);
 			Destroy(newFxSpawnParticle, 2f);
 			MasterAudio.PlaySound("sfx_laser_beam");
 		}

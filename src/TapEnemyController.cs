@@ -75,7 +75,7 @@ public class TapEnemyController : MonoBehaviour {
 
 	void ShowEnemyParticle() {
 		GameObject sampleFxSpawnEnemyPoint = GameObject.Find("MonsterSpawnPoint");
-		Instantiate(fxSpawnParticle, sampleFxSpawnEnemyPoint.transform.position, Quaternion.Euler(0, 0, 0));
+		Instantiate(fxSpawnParticle, sampleFxSpawnEnemyPoint.transform.position, Quaternion.identity);
 		MasterAudio.PlaySound("sfx_zombie_dead");
 	}
 }

@@ -23,7 +23,7 @@ public class TapPlayerController : TapCharacterController {
 		stateEventHandle.RegisterOnStateBegin(jumpBackHash, OnBeginJumpBack);
 
 		if (fxSpawnParticle != null) {
-			GameObject newFxSpawnParticle = (GameObject)Instantiate(fxSpawnParticle, fxSpawnPoint.transform.position, Quaternion.Euler(0, 0, 0));
+			GameObject newFxSpawnParticle = (GameObject)Instantiate(fxSpawnParticle, fxSpawnPoint.transform.position, Quaternion.identity);
 			Destroy(newFxSpawnParticle, 2f);
 			MasterAudio.PlaySound("sfx_laser_beam");
 		}
