@@ -78,9 +78,9 @@ public class GameWidget : MonoBehaviour
 		// Shifts the popup 0.35 units down from the parent origin. It is destroyed after 2.4
 		// seconds.
 		goDam.transform.position = goDam.transform.position - new Vector3(0, 0.35f, 0);
-		DamageText damageText2 = goDam.GetComponent<DamageText>();
-		damageText2.ShowDamage(damageText);
-		Destroy(damageText2.gameObject, 2.4f);
+		DamageText damagePopup = goDam.GetComponent<DamageText>();
+		damagePopup.ShowDamage(damageText);
+		Destroy(damagePopup.gameObject, 2.4f);
 	}
 
 	public void ShowDamage(double damage)
@@ -92,9 +92,9 @@ public class GameWidget : MonoBehaviour
 		Vector3 randomOffset = Random.insideUnitCircle * 0.03f;
 		Vector3 shift = new Vector3(randomOffset.x, 0, 0);
 		goDam.transform.position = goDam.transform.position - new Vector3(0, 0.35f, 0) + shift;
-		DamageText damageText2 = goDam.GetComponent<DamageText>();
-		damageText2.ShowDamage(damageText);
-		Destroy(damageText2.gameObject, 2.4f);
+		DamageText damagePopup = goDam.GetComponent<DamageText>();
+		damagePopup.ShowDamage(damageText);
+		Destroy(damagePopup.gameObject, 2.4f);
 	}
 
 	public void UpdateGold()

@@ -550,8 +550,8 @@ public class Main : MonoSingleton<Main>
 
                 MasterAudio.PlaySound("sfx_zombie_scream");
                 GameObject zombiefxPoint = GameObject.Find("fxBossSpawnPoint");
-                GameObject fxCoPoint = (GameObject)Instantiate(fxBossDead,zombiefxPoint.transform.position, Quaternion.identity);
-                Destroy(fxCoPoint, 2);
+                GameObject newFxBossDead = (GameObject)Instantiate(fxBossDead,zombiefxPoint.transform.position, Quaternion.identity);
+                Destroy(newFxBossDead, 2);
 
                 GoogleAnalytics.Client.SendEventHit("Wave", totalBossWaveCount.ToString("N0"), totalBossWaveCount.ToString("N0"), 1);
 
@@ -903,12 +903,12 @@ public class Main : MonoSingleton<Main>
         UpdateDiamond();
     }
 
-    public string SS(object obj)
+    public string Serialize(object obj)
     {
         return JsonConvert.SerializeObject(obj);
     }
 
-    public T DS<T>(object obj)
+    public T Deserialize<T>(object obj)
     {
         return JsonConvert.DeserializeObject<T>(obj.ToString());
     }
@@ -917,7 +917,7 @@ public class Main : MonoSingleton<Main>
     {
         userData.PrepareForSaveGameData();
 
-        string jsonString = SS(userData);
+        string jsonString = Serialize(userData);
         WingPlayerPrefs.SavePref("UserData", jsonString);
     }
 
@@ -926,7 +926,7 @@ public class Main : MonoSingleton<Main>
         string jsonString = WingPlayerPrefs.LoadPref("UserData", string.Empty);
         if (!string.IsNullOrEmpty(jsonString))
         {
-            userData = DS<UserData>(jsonString);
+            userData = Deserialize<UserData>(jsonString);
             userData.ProcessLoadGameData();
             return true;
         }

@@ -121,10 +121,10 @@ public class SkillWidget : AbstractWidget
 	/// </summary>
 	private void CheckForNewNotSelectHeroUnlockableSkill()
 	{
-		List<HeroEntry> tempListHero = new List<HeroEntry>(Main.instance.listHeroEntry);
+		List<HeroEntry> listDisplayableHero = new List<HeroEntry>(Main.instance.listHeroEntry);
 		// Copied so adding the player hero does not change Main's list.
-		tempListHero.Add(Main.instance.playerHeroEntry);
-		foreach(HeroEntry heroEntry in tempListHero)
+		listDisplayableHero.Add(Main.instance.playerHeroEntry);
+		foreach(HeroEntry heroEntry in listDisplayableHero)
 		{
 			bool foundNewSkillAndRemoveFlag = false;
 			for(int i = 0 ; i < heroEntry.heroModel.listSkillModel.Count; i++)

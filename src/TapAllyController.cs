@@ -137,27 +137,27 @@ public class TapAllyController : TapCharacterController {
 	}
 
 	void OnBeginJumpTo() {
-		Vector3 enemyNearPos = nearEnemyPos.transform.position;
+		Vector3 targetPos = nearEnemyPos.transform.position;
 		Sequence mySequenceTask = DOTween.Sequence();
 		mySequenceTask.Append(realGo.transform.DOMoveY(0.1f, 0.1f, false));
 		mySequenceTask.Append(realGo.transform.DOMoveY(nearEnemyPos.transform.position.y, 0.1f, false));
 
 		Sequence mySequence = DOTween.Sequence();
-		mySequence.Join(realGo.transform.DOMoveX(enemyNearPos.x, 0.2f, false));
-		mySequence.Join(realGo.transform.DOMoveZ(enemyNearPos.z, 0.2f, false));
+		mySequence.Join(realGo.transform.DOMoveX(targetPos.x, 0.2f, false));
+		mySequence.Join(realGo.transform.DOMoveZ(targetPos.z, 0.2f, false));
 		mySequence.Join(mySequenceTask);
 		mySequence.AppendCallback (callbackTweenFunc);
 	}
 
 	void OnBeginJumpBack() {
-		Vector3 enemyNearPos = farEnemyPos.transform.position;
+		Vector3 targetPos = farEnemyPos.transform.position;
 		Sequence mySequenceTask = DOTween.Sequence();
 		mySequenceTask.Append(realGo.transform.DOMoveY(0.1f, 0.1f, false));
 		mySequenceTask.Append(realGo.transform.DOMoveY(farEnemyPos.transform.position.y, 0.1f, false));
 
 		Sequence mySequence = DOTween.Sequence();
-		mySequence.Join(realGo.transform.DOMoveX(enemyNearPos.x, 0.2f, false));
-		mySequence.Join(realGo.transform.DOMoveZ(enemyNearPos.z, 0.2f, false));
+		mySequence.Join(realGo.transform.DOMoveX(targetPos.x, 0.2f, false));
+		mySequence.Join(realGo.transform.DOMoveZ(targetPos.z, 0.2f, false));
 		mySequence.Join(mySequenceTask);
 		mySequence.AppendCallback(() => StartIdle());
 	}

@@ -57,7 +57,7 @@ public class TapPlayerController : TapCharacterController {
 	}
 
 	void OnBeginJumpTo() {
-		Vector3 enemyNearPos = farEnemyPos.transform.position;
+		Vector3 targetPos = farEnemyPos.transform.position;
 		Sequence mySequenceTask = DOTween.Sequence();
 		// Hop arc: up to y 0.8 then back to 0, 0.5s in total, matching the 0.5s horizontal move it
 		// is joined with.
@@ -65,8 +65,8 @@ public class TapPlayerController : TapCharacterController {
 		mySequenceTask.Append(realGo.transform.DOMoveY(0f, 0.25f, false));
 
 		Sequence mySequence = DOTween.Sequence();
-		mySequence.Join(realGo.transform.DOMoveX(enemyNearPos.x, 0.5f, false));
-		mySequence.Join(realGo.transform.DOMoveZ(enemyNearPos.z, 0.5f, false));
+		mySequence.Join(realGo.transform.DOMoveX(targetPos.x, 0.5f, false));
+		mySequence.Join(realGo.transform.DOMoveZ(targetPos.z, 0.5f, false));
 		mySequence.Join(mySequenceTask);
 		mySequence.AppendCallback(() => JumpToCallBackFunc());
 	}
@@ -76,14 +76,14 @@ public class TapPlayerController : TapCharacterController {
 	}
 
 	void OnBeginJumpBack() {
-		Vector3 enemyNearPos = nearEnemyPos.transform.position;
+		Vector3 targetPos = nearEnemyPos.transform.position;
 		Sequence mySequenceTask = DOTween.Sequence();
 		mySequenceTask.Append(realGo.transform.DOMoveY(0.8f, 0.25f, false));
 		mySequenceTask.Append(realGo.transform.DOMoveY(0f, 0.25f, false));
 
 		Sequence mySequence = DOTween.Sequence();
-		mySequence.Join(realGo.transform.DOMoveX(enemyNearPos.x, 0.5f, false));
-		mySequence.Join(realGo.transform.DOMoveZ(enemyNearPos.z, 0.5f, false));
+		mySequence.Join(realGo.transform.DOMoveX(targetPos.x, 0.5f, false));
+		mySequence.Join(realGo.transform.DOMoveZ(targetPos.z, 0.5f, false));
 		mySequence.Join(mySequenceTask);
 		mySequence.AppendCallback(() => StartIdle());
 	}
