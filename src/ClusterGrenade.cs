@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no behaviour of its own; AirSupport looks up its value by name.
+/// Has no behaviour of its own; HandGrenade looks up its value by name.
 /// </summary>
 public class ClusterGrenade : Skill
 {
